@@ -760,6 +760,8 @@ internal partial class Module1
     {
       CString_Format((ATL.CString*)((nint)@this + 724), 134u, nCount);
     }
+    CStatusBar_SetPaneText((CStatusBar*)((nint)@this + 220), 1, new string(CString_GetString((ATL.CString*)((nint)@this + 724))));
+    CMainFrame_SetStatusBarPanelWidths(@this);
     ToolStripMenuItem toolStripMenuItem;
     ToolStripButton toolStripButton;
     CWinFormsControlSite* m_pFormsControl = @this->m_pFormsControl;
@@ -911,9 +913,9 @@ internal partial class Module1
     return CQCEApp_GetThisMessageMap();
   }
 
-  internal static unsafe void CQCEApp_AddToRecentFileList(CQCEApp* @this)
+  internal static unsafe void CQCEApp_AddToRecentFileList(CQCEApp* @this, char* lpszPathName)
   {
-    CWinApp_AddToRecentFileList((CWinApp*)@this);
+    CWinApp_AddToRecentFileList((CWinApp*)@this, lpszPathName);
   }
 
   internal static unsafe void CAboutDlg_scalar_deleting_destructor(CAboutDlg* @this)
@@ -979,6 +981,7 @@ internal partial class Module1
 
   internal static unsafe void CQCEView_OnInitialUpdate(CQCEView* @this)
   {
+    CView_OnInitialUpdate((CView*)@this);
     // The speaker is created only once, on the first initial update. Later updates keep the
     // existing one.
     if (*(CSpeaker**)((nint)@this + 168) == null)
@@ -1043,9 +1046,13 @@ internal partial class Module1
 
   internal static unsafe void CQCEView_CheckSynthDone(CQCEView* @this)
   {
-    // The result is stored at offset 152 of the view.
+    // The result is stored at offset 152 of the view, and the phones edit shows that word's phones.
     HWND__* m_hWnd = CWnd_GetDlgItem((CWnd*)@this, 1006)->m_hWnd;
     *(int*)((nint)@this + 152) = SendMessageW(m_hWnd, 327u, 0u, 0);
+    if (*(int*)((nint)@this + 152) >= 0)
+    {
+      CWnd_SetDlgItemTextW((CWnd*)@this, 1007, CString_GetString(&((CCustomPronunciation*)((CDictionaryDocument*)((CView*)@this)->m_pDocument)->m_aWords.m_pData[*(int*)((nint)@this + 152)])->m_strPhones));
+    }
   }
 
   internal static unsafe void CQCEView_OnEditCopy(CQCEView* @this)

@@ -1,0 +1,16 @@
+internal struct CWinFormsMenuControl
+{
+  internal CWnd @base;
+}
+
+internal partial class Module1
+{
+  static unsafe void** CWinFormsMenuControl_vftable;
+
+  internal static unsafe CWinFormsMenuControl* CWinFormsMenuControl_CWinFormsMenuControl(CWinFormsMenuControl* @this)
+  {
+    CWnd_CWnd((CWnd*)@this);
+    AfxVtable(ref CWinFormsMenuControl_vftable, @this)[AfxSlot.Destructor] = (delegate*<CWinFormsMenuControl*, void>)&CMainFrame_scalar_deleting_destructor;
+    return @this;
+  }
+}
