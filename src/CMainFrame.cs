@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using msclr.delegate_map.@internal;
+using static Module1;
 
 [StructLayout(LayoutKind.Explicit, Size = 732)]
 internal unsafe struct CMainFrame
@@ -10,7 +11,6 @@ internal unsafe struct CMainFrame
   [FieldOffset(196)] internal CWinFormsControlSite* m_pFormsControl;
   [FieldOffset(204)] internal CWinFormsControlSite* m_pStripControl;
 
-  // Hands the strips' events to the frame's functions.
   internal class delegate_proxy_type
   {
     readonly CMainFrame* m_p_native_target;
@@ -22,67 +22,67 @@ internal unsafe struct CMainFrame
 
     internal void File_New_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_File_New_Click(m_p_native_target, sender, e);
+      CMainFrame_File_New_Click(m_p_native_target, sender, e);
     }
 
     internal void File_Open_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_File_Open_Click(m_p_native_target, sender, e);
+      CMainFrame_File_Open_Click(m_p_native_target, sender, e);
     }
 
     internal void File_Save_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_File_Save_Click(m_p_native_target, sender, e);
+      CMainFrame_File_Save_Click(m_p_native_target, sender, e);
     }
 
     internal void File_SaveAs_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_File_SaveAs_Click(m_p_native_target, sender, e);
+      CMainFrame_File_SaveAs_Click(m_p_native_target, sender, e);
     }
 
     internal void File_Update_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_File_Update_Click(m_p_native_target, sender, e);
+      CMainFrame_File_Update_Click(m_p_native_target, sender, e);
     }
 
     internal void File_Exit_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_File_Exit_Click(m_p_native_target, sender, e);
+      CMainFrame_File_Exit_Click(m_p_native_target, sender, e);
     }
 
     internal void Word_Add_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_Word_Add_Click(m_p_native_target, sender, e);
+      CMainFrame_Word_Add_Click(m_p_native_target, sender, e);
     }
 
     internal void Word_Delete_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_Word_Delete_Click(m_p_native_target, sender, e);
+      CMainFrame_Word_Delete_Click(m_p_native_target, sender, e);
     }
 
     internal void View_Toolbar_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_ControlToolStrip(m_p_native_target, sender, e);
+      CMainFrame_ControlToolStrip(m_p_native_target, sender, e);
     }
 
     internal void Help_How_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_Help_How_Click(m_p_native_target, sender, e);
+      CMainFrame_Help_How_Click(m_p_native_target, sender, e);
     }
 
     internal void Help_About_Click(object sender, EventArgs e)
     {
-      Module1.CMainFrame_Help_About_Click(m_p_native_target, sender, e);
+      CMainFrame_Help_About_Click(m_p_native_target, sender, e);
     }
 
     internal void OnItemMouseEnter(object sender, EventArgs e)
     {
-      Module1.CMainFrame_OnItemMouseEnter(m_p_native_target, sender, e);
+      CMainFrame_OnItemMouseEnter(m_p_native_target, sender, e);
     }
 
     internal void OnItemMouseLeave(object sender, EventArgs e)
     {
-      Module1.CMainFrame_OnItemMouseLeave(m_p_native_target, sender, e);
+      CMainFrame_OnItemMouseLeave(m_p_native_target, sender, e);
     }
   }
 }
@@ -125,8 +125,6 @@ internal partial class Module1
     return AfxMessageMap(ref CMainFrame_messageMap, null, AfxMsg(1u, 0u, 0u, AfxSig.@is, (delegate*<CMainFrame*, tagCREATESTRUCTW*, int>)&CMainFrame_OnCreate), AfxMsg(5u, 0u, 0u, AfxSig.vwii, (delegate*<CMainFrame*, uint, int, int, void>)&CMainFrame_OnSize));
   }
 
-  // Hosts the MenuStrip and the ToolStrip, makes the status bar (a message pane and the count pane) and fills
-  // them.
   internal static unsafe int CMainFrame_OnCreate(CMainFrame* @this, tagCREATESTRUCTW* lpCreateStruct)
   {
     CWnd* pMenu = (CWnd*)CWinFormsMenuControl_CWinFormsMenuControl((CWinFormsMenuControl*)operator_new((uint)sizeof(CWinFormsMenuControl)));

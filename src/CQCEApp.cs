@@ -58,7 +58,6 @@ internal partial class Module1
     return AfxMessageMap(ref CQCEApp_messageMap, null, AfxMsg(273u, 0u, 57664u, AfxSig.vv, (delegate*<CQCEApp*, void>)&CQCEApp_OnAppAbout), AfxMsg(273u, 0u, 57600u, AfxSig.vv, (delegate*<CWinApp*, void>)&CWinApp_OnFileNew), AfxMsg(273u, 0u, 57601u, AfxSig.vv, (delegate*<CWinApp*, void>)&CWinApp_OnFileOpen), AfxMsg(273u, 0u, 57665u, AfxSig.vv, (delegate*<CWinApp*, void>)&CWinApp_OnAppExit), AfxMsg(273u, 0u, 57670u, AfxSig.vv, (delegate*<CWinApp*, void>)&CWinApp_OnHelp));
   }
 
-  // One single-document template (document, frame, view), then File New, then the main window is shown.
   internal static unsafe int CQCEApp_InitInstance(CQCEApp* @this)
   {
     CSingleDocTemplate* pDocTemplate = CSingleDocTemplate_CSingleDocTemplate((CSingleDocTemplate*)operator_new((uint)sizeof(CSingleDocTemplate)), 128u, CDictionaryDocument_cls(), CMainFrame_cls(), CQCEView_cls());

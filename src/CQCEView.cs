@@ -35,7 +35,6 @@ internal partial class Module1
     return AfxMessageMap(ref CQCEView_messageMap, null, AfxMsg(273u, 1u, 1006u, AfxSig.vv, (delegate*<CQCEView*, void>)&CQCEView_CheckSynthDone), AfxMsg(273u, 0u, 32771u, AfxSig.vv, (delegate*<CQCEView*, void>)&CQCEView_OnFileUpdate), AfxMsg(273u, 0u, 32772u, AfxSig.vv, (delegate*<CQCEView*, void>)&CQCEView_OnWordAdd), AfxMsg(273u, 0u, 32773u, AfxSig.vv, (delegate*<CQCEView*, void>)&CQCEView_OnWordDelete), AfxMsg(273u, 0u, 57634u, AfxSig.vv, (delegate*<CQCEView*, void>)&CQCEView_OnEditCopy), AfxMsg(273u, 0u, 57635u, AfxSig.vv, (delegate*<CQCEView*, void>)&CQCEView_OnEditCut), AfxMsg(273u, 0u, 57637u, AfxSig.vv, (delegate*<CQCEView*, void>)&CQCEView_OnEditPaste));
   }
 
-  // Refills combo 1006 with the document's words and shows their count.
   internal static unsafe void CQCEView_OnUpdate(CQCEView* @this)
   {
     CDictionaryDocument* pDoc = (CDictionaryDocument*)((CView*)@this)->m_pDocument;
@@ -80,13 +79,12 @@ internal partial class Module1
     }
   }
 
-  // Hands every word and its phones to the speech engine as its user dictionary.
   internal static unsafe void CQCEView_OnFileUpdate(CQCEView* @this)
   {
     CSpeaker* pSpeaker = *(CSpeaker**)((nint)@this + 168);
     if (pSpeaker == null)
     {
-      AfxMessageBox(140u, 48u, 0u);
+      AfxMessageBox(AfxLoadString(140u), 48u);
       return;
     }
     ATL.CString message = new ATL.CString();

@@ -12,7 +12,6 @@ internal partial class Module1
 {
   internal static unsafe CSpeaker* CSpeaker_CSpeaker(CSpeaker* @this)
   {
-    @this->m_hEngine = 0;
     return @this;
   }
 
@@ -43,7 +42,6 @@ internal partial class Module1
     }
   }
 
-  // Fills the combo box with the engine's voices and selects the first.
   internal static unsafe int CSpeaker_SelectSpeaker(CSpeaker* @this, CWnd* pWnd, int nID)
   {
     string[] voices;
@@ -88,8 +86,7 @@ internal partial class Module1
     if (@this->m_hEngine != 0)
     {
       GCHandle.FromIntPtr((System.IntPtr)@this->m_hEngine).Free();
-      @this->m_hEngine = 0;
-    }
+      }
     CString_destructor((ATL.CString*)((nint)@this + 12));
   }
 }

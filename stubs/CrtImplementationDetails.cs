@@ -1,6 +1,4 @@
-// Stand-in for the C++/CLI runtime (the module start-up and shut-down support that the compiler links into a
-// mixed module): its state fields, the exit-callback tables, pointer encoding, operator new/delete and the
-// module-load exceptions.
+// Stand-in for the C++/CLI runtime: module start-up and shut-down state, exit tables, operator new/delete.
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -83,7 +81,7 @@ internal partial class Module1
     _has_been_loaded = true;
   }
 
-  /// <summary>Appends an encoded callback to the app-domain exit table, as the compiler does for a global's destructor.</summary>
+  // Adds a global's destructor to the app-domain exit table, as the compiler does.
   internal static unsafe void _atexit_app_domain(delegate*<void> function)
   {
     void** end = (void**)_encode_pointer(__onexitend_app_domain);

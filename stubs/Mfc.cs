@@ -1,7 +1,5 @@
-// Stand-in for MFC and ATL over Windows Forms: windows (a CWnd's m_hWnd is its Control's Handle), virtual
-// tables, message maps and command routing, the single-document template, CDocument's open, save and
-// save-modified with Windows Forms file dialogs, CArchive over text, CObArray, CString, CStatusBar, CDialog
-// from templates, AfxMessageBox, the recent-file list (kept in memory), and the resource script QCE.rc.
+// Stand-in for MFC and ATL over Windows Forms (a CWnd's m_hWnd is its Control's Handle): message maps, command
+// routing, the document template, documents over text files, dialogs from QCE.rc, the recent-file list.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -35,10 +33,9 @@ namespace msclr.delegate_map.@internal
     internal int m_handle;
   }
 
+  [StructLayout(LayoutKind.Sequential, Size = 8)]
   internal struct MappingEntry
   {
-    internal int m_pTarget;
-    internal DelegateHandle m_delegate;
   }
 }
 
@@ -195,7 +192,6 @@ internal partial class Module1
   static unsafe void** afxWndVtable, afxFrameVtable, afxViewVtable, afxDialogVtable, afxDocumentVtable;
   static unsafe AFX_MSGMAP* afxDialogMessageMap, afxDocumentMessageMap;
 
-  // The resource script's blocks by "TYPE id" (and "STRINGTABLE"), each a list of its lines' tokens.
   internal static List<string[]> AfxFindResource(string key)
   {
     if (afxResources == null)
@@ -215,7 +211,10 @@ internal partial class Module1
           afxResources[block] = new List<string[]>();
           t = t.Skip(2).ToArray();
         }
-        afxResources[block].Add(t);
+        if (t.Length > 0)
+        {
+          afxResources[block].Add(t);
+        }
       }
     }
     return afxResources[key];
@@ -250,12 +249,6 @@ internal partial class Module1
     return AfxMessageBox(new string(lpszText), nType);
   }
 
-  internal static int AfxMessageBox(uint nIDPrompt, uint nType, uint nIDHelp)
-  {
-    return AfxMessageBox(AfxLoadString(nIDPrompt), nType);
-  }
-
-  // Virtual tables: a class's table starts as a copy of its base's and is kept in the class's static field.
   internal static unsafe void** AfxVtable(ref void** vftable, void* pObject)
   {
     if (vftable == null)
@@ -355,7 +348,6 @@ internal partial class Module1
     return CCmdTarget_OnCmdMsg(@this, nID, nCode) != 0 || CCmdTarget_OnCmdMsg(AfxGetApp(), nID, nCode) != 0 ? 1 : 0;
   }
 
-  // The window procedure: WM_COMMAND is routed as a command, other messages go to their map entries.
   internal static unsafe int AfxWndProc(CWnd* pWnd, uint message, uint wParam, void* lParam)
   {
     if (message == 273u)
@@ -386,7 +378,6 @@ internal partial class Module1
     afxMapHWND[control.Handle] = (IntPtr)pWnd;
   }
 
-  // Deletes the window's object through its virtual destructor when its Windows Forms control is closed.
   static unsafe void AfxDeleteOnClose(void* pWnd, Form form)
   {
     IntPtr p = (IntPtr)pWnd;
@@ -404,10 +395,6 @@ internal partial class Module1
   internal static unsafe void CWnd_destructor(CWnd* @this)
   {
     afxMapHWND.Remove((IntPtr)@this->m_hWnd);
-    if (AfxGetApp() != null && AfxGetApp()->m_pMainWnd == @this)
-    {
-      AfxGetApp()->m_pMainWnd = null;
-    }
     @this->m_hWnd = null;
   }
 
@@ -493,7 +480,6 @@ internal partial class Module1
     return 1;
   }
 
-  // The frame's accelerator table turns a key with its modifiers into a command.
   internal static unsafe int CFrameWnd_PreTranslateMessage(CFrameWnd* @this, tagMSG* pMsg)
   {
     Keys modifiers = Control.ModifierKeys;
@@ -592,7 +578,6 @@ internal partial class Module1
     CWnd_destructor((CWnd*)@this);
   }
 
-  // A modeless box over its parent, made from the dialog template.
   internal static unsafe int CDialog_Create(CDialog* @this, char* lpszTemplateName, CWnd* pParentWnd)
   {
     Form form = new Form { FormBorderStyle = FormBorderStyle.FixedDialog, MaximizeBox = false, MinimizeBox = false, ShowInTaskbar = false };
@@ -735,7 +720,6 @@ internal partial class Module1
     return @this;
   }
 
-  // The first call makes the document, the frame and its view; later ones reuse them after SaveModified.
   internal static unsafe CDocument* CSingleDocTemplate_OpenDocumentFile(CSingleDocTemplate* @this, string lpszPathName)
   {
     CDocument* pDocument = @this->m_pOnlyDoc;
@@ -780,19 +764,18 @@ internal partial class Module1
     return AfxMessageMap(ref afxDocumentMessageMap, null, AfxMsg(273u, 0u, 57603u, AfxSig.vv, (delegate*<CDocument*, void>)&CDocument_OnFileSave), AfxMsg(273u, 0u, 57604u, AfxSig.vv, (delegate*<CDocument*, void>)&CDocument_OnFileSaveAs));
   }
 
-  internal static unsafe string CDocument_GetTitle(CDocument* @this)
+  internal static unsafe string CDocument_GetPathName(CDocument* @this)
   {
     string path = new string(CString_GetString(&@this->m_strPathName));
-    return path == "" ? "Untitled" : Path.GetFileName(path);
+    return path == "" ? null : path;
   }
 
-  // Sets the path, the frame's title and, for a file, the recent-file list.
   internal static unsafe void CDocument_SetPathName(CDocument* @this, string lpszPathName)
   {
     fixed (char* p = lpszPathName)
     {
       __InternalSetAnnotatedCString(&@this->m_strPathName, p);
-      AfxControl(AfxGetApp()->m_pMainWnd).Text = CDocument_GetTitle(@this) + " - " + AfxLoadString(AfxGetApp()->m_pDocTemplate->m_nIDResource);
+      AfxControl(AfxGetApp()->m_pMainWnd).Text = Path.GetFileName(CDocument_GetPathName(@this) ?? "Untitled") + " - " + AfxLoadString(AfxGetApp()->m_pDocTemplate->m_nIDResource);
       if (lpszPathName != "")
       {
         ((delegate*<CWinApp*, char*, void>)AfxVfn(AfxGetApp(), AfxSlot.AddToRecentFileList))(AfxGetApp(), p);
@@ -831,7 +814,7 @@ internal partial class Module1
 
   internal static unsafe int CDocument_DoSave(CDocument* @this, string lpszPathName)
   {
-    SaveFileDialog dialog = new SaveFileDialog { FileName = CDocument_GetTitle(@this) };
+    SaveFileDialog dialog = new SaveFileDialog();
     if (lpszPathName == null && dialog.ShowDialog() != DialogResult.OK)
     {
       return 0;
@@ -841,8 +824,7 @@ internal partial class Module1
 
   internal static unsafe void CDocument_OnFileSave(CDocument* @this)
   {
-    string path = new string(CString_GetString(&@this->m_strPathName));
-    CDocument_DoSave(@this, path == "" ? null : path);
+    CDocument_DoSave(@this, CDocument_GetPathName(@this));
   }
 
   internal static unsafe void CDocument_OnFileSaveAs(CDocument* @this)
@@ -857,11 +839,10 @@ internal partial class Module1
     {
       return 1;
     }
-    int nResult = AfxMessageBox("Save changes to " + CDocument_GetTitle(@this) + "?", 51u);
+    int nResult = AfxMessageBox("Save changes?", 51u);
     if (nResult == 6)
     {
-      string path = new string(CString_GetString(&@this->m_strPathName));
-      return CDocument_DoSave(@this, path == "" ? null : path);
+      return CDocument_DoSave(@this, CDocument_GetPathName(@this));
     }
     return nResult == 2 ? 0 : 1;
   }
@@ -902,7 +883,8 @@ internal partial class Module1
       if (@this->m_nSize == @this->m_nMaxSize)
       {
         @this->m_nMaxSize = @this->m_nMaxSize * 2 + 4;
-        @this->m_pData = (CObject**)Marshal.ReAllocHGlobal((IntPtr)@this->m_pData, (IntPtr)(@this->m_nMaxSize * sizeof(CObject*)));
+        IntPtr cb = (IntPtr)(@this->m_nMaxSize * sizeof(CObject*));
+        @this->m_pData = (CObject**)(@this->m_pData == null ? Marshal.AllocHGlobal(cb) : Marshal.ReAllocHGlobal((IntPtr)@this->m_pData, cb));
       }
       @this->m_nSize++;
     }

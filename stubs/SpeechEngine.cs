@@ -1,7 +1,5 @@
-// Stand-in for the speech engine, a host program these machines don't have. Its folder comes from the
-// QCE_ENGINE_DIR environment variable (by default the engine folder beside QCE.exe) and holds its voice list,
-// voices.txt (a voice a line), and its user dictionary, userdict.txt (word, a tab, phones, a line), which it
-// replaces when told to. Without the folder it fails plainly.
+// Stand-in for the speech engine, a host program. Its folder ($QCE_ENGINE_DIR, by default engine/ beside
+// QCE.exe) holds voices.txt, a voice a line, and the user dictionary userdict.txt, which it replaces.
 using System;
 using System.IO;
 

@@ -1,6 +1,4 @@
-// Stand-in for user32 over Windows Forms: a window handle is its Control's Handle. LoadImageW loads an icon
-// named by the embedded resource script; SendMessageW acts on the control behind the handle for the
-// messages the program sends.
+// Stand-in for user32 over Windows Forms: a window handle is its Control's Handle.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
