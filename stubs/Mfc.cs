@@ -98,7 +98,6 @@ internal struct tagMSG
 {
   [FieldOffset(4)] internal uint message;
   [FieldOffset(8)] internal uint wParam;
-  [FieldOffset(12)] internal int lParam;
 }
 
 [StructLayout(LayoutKind.Explicit, Size = 48)]
@@ -706,8 +705,12 @@ internal partial class Module1
     public unsafe bool PreFilterMessage(ref Message m)
     {
       CWnd* pMainWnd = AfxGetApp()->m_pMainWnd;
-      tagMSG msg = new tagMSG { message = (uint)m.Msg, wParam = (uint)m.WParam, lParam = (int)m.LParam };
-      return (m.Msg == 256 || m.Msg == 260) && pMainWnd != null && ((delegate*<CWnd*, tagMSG*, int>)AfxVfn(pMainWnd, AfxSlot.PreTranslateMessage))(pMainWnd, &msg) != 0;
+      if ((m.Msg != 256 && m.Msg != 260) || pMainWnd == null)
+      {
+        return false;
+      }
+      tagMSG msg = new tagMSG { message = (uint)m.Msg, wParam = (uint)m.WParam.ToInt64() };
+      return ((delegate*<CWnd*, tagMSG*, int>)AfxVfn(pMainWnd, AfxSlot.PreTranslateMessage))(pMainWnd, &msg) != 0;
     }
   }
 
