@@ -817,12 +817,16 @@ internal partial class Module1
 
   internal static unsafe int CDocument_DoSave(CDocument* @this, string lpszPathName)
   {
-    SaveFileDialog dialog = new SaveFileDialog();
-    if (lpszPathName == null && dialog.ShowDialog() != DialogResult.OK)
+    if (lpszPathName == null)
     {
-      return 0;
+      SaveFileDialog dialog = new SaveFileDialog();
+      if (dialog.ShowDialog() != DialogResult.OK)
+      {
+        return 0;
+      }
+      lpszPathName = dialog.FileName;
     }
-    return CDocument_DoFile(@this, lpszPathName ?? dialog.FileName, 0);
+    return CDocument_DoFile(@this, lpszPathName, 0);
   }
 
   internal static unsafe void CDocument_OnFileSave(CDocument* @this)
