@@ -472,13 +472,13 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Appends by writing at index m_nSize. This relies on SetAt growing the array when the index
+  /// Appends by writing at index m_nSize through SetAtGrow, which grows the array when the index
   /// equals the size.
   /// </summary>
   internal static unsafe int Add(CObArray* @this, CObject* newElement)
   {
     int nIndex = @this->m_nSize;
-    CObArray_SetAt(@this, nIndex, newElement);
+    CObArray_SetAtGrow(@this, nIndex, newElement);
     return nIndex;
   }
 

@@ -883,7 +883,7 @@ internal partial class Module1
     ((TextWriter)GCHandle.FromIntPtr((IntPtr)@this->m_hFile).Target).Write(new string(lpsz));
   }
 
-  internal static unsafe void CObArray_SetAt(CObArray* @this, int nIndex, CObject* newElement)
+  internal static unsafe void CObArray_SetAtGrow(CObArray* @this, int nIndex, CObject* newElement)
   {
     if (nIndex == @this->m_nSize)
     {
