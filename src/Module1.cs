@@ -615,13 +615,13 @@ internal partial class Module1
       control = CWinFormsControlSite_get_Control(m_pFormsControl3);
     }
     ((ToolStrip)control).Items.Add((ToolStripItem)toolStripMenuItem);
-    // Every handler comes from the one per-frame proxy, at mapping entry offset 212 in the frame.
-    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "&New", "Ctrl+N", 130u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).File_New_Click), "Creates an empty file");
-    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "&Open", "Ctrl+O", 131u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).File_Open_Click), "Opens an existing dictionary file");
-    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "&Save", "Ctrl+S", 132u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).File_Save_Click), "Saves the current word list");
-    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "Save &As...", "", 0u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).File_SaveAs_Click), "Saves the current word list to a new file");
-    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "&Update AT&&T Natural Voices", "", 0u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).File_Update_Click), "Updates Natural Voices with new user dictionary");
-    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "E&xit", "Alt+F4", 0u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).File_Exit_Click), "Terminates the program");
+    // Every handler comes from the one per-frame proxy factory, at offset 212 in the frame.
+    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "&New", "Ctrl+N", 130u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).File_New_Click), "Creates an empty file");
+    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "&Open", "Ctrl+O", 131u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).File_Open_Click), "Opens an existing dictionary file");
+    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "&Save", "Ctrl+S", 132u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).File_Save_Click), "Saves the current word list");
+    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "Save &As...", "", 0u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).File_SaveAs_Click), "Saves the current word list to a new file");
+    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "&Update AT&&T Natural Voices", "", 0u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).File_Update_Click), "Updates Natural Voices with new user dictionary");
+    CMainFrame_AddMenuItem(@this, toolStripMenuItem, "E&xit", "Alt+F4", 0u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).File_Exit_Click), "Terminates the program");
     toolStripMenuItem2 = new ToolStripMenuItem();
     toolStripMenuItem2.Text = "Edit";
     CWinFormsControlSite* m_pFormsControl4 = @this->m_pFormsControl;
@@ -631,8 +631,8 @@ internal partial class Module1
       control3 = CWinFormsControlSite_get_Control(m_pFormsControl4);
     }
     ((ToolStrip)control3).Items.Add((ToolStripItem)toolStripMenuItem2);
-    CMainFrame_AddMenuItem(@this, toolStripMenuItem2, "&Add", "", 138u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).Word_Add_Click), "Adds a new word to the list");
-    CMainFrame_AddMenuItem(@this, toolStripMenuItem2, "&Delete", "", 139u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).Word_Delete_Click), "Removes the current word from the list");
+    CMainFrame_AddMenuItem(@this, toolStripMenuItem2, "&Add", "", 138u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).Word_Add_Click), "Adds a new word to the list");
+    CMainFrame_AddMenuItem(@this, toolStripMenuItem2, "&Delete", "", 139u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).Word_Delete_Click), "Removes the current word from the list");
     ((ToolStripMenuItem)toolStripMenuItem2.DropDownItems[1]).Enabled = false;
     toolStripMenuItem3 = new ToolStripMenuItem();
     toolStripMenuItem3.Text = "View";
@@ -643,7 +643,7 @@ internal partial class Module1
       control4 = CWinFormsControlSite_get_Control(m_pFormsControl5);
     }
     ((ToolStrip)control4).Items.Add((ToolStripItem)toolStripMenuItem3);
-    CMainFrame_AddMenuItem(@this, toolStripMenuItem3, "&Toolbar", "", 0u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).View_Toolbar_Click), "Hides/Shows the toolbar");
+    CMainFrame_AddMenuItem(@this, toolStripMenuItem3, "&Toolbar", "", 0u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).View_Toolbar_Click), "Hides/Shows the toolbar");
     ((ToolStripMenuItem)toolStripMenuItem3.DropDownItems[0]).Checked = true;
     topItem = new ToolStripMenuItem();
     topItem.Text = "Help";
@@ -654,16 +654,16 @@ internal partial class Module1
       control5 = CWinFormsControlSite_get_Control(m_pFormsControl2);
     }
     ((ToolStrip)control5).Items.Add((ToolStripItem)topItem);
-    CMainFrame_AddMenuItem(@this, topItem, "&Online Help", "", 164u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).Help_How_Click), "Displays QDS online help system");
-    CMainFrame_AddMenuItem(@this, topItem, "&About", "", 0u, new EventHandler(CMainFrame_delegate_for_File_New_Click((MappingEntry*)((nint)@this + 212), @this).Help_About_Click), "Displays version of program");
+    CMainFrame_AddMenuItem(@this, topItem, "&Online Help", "", 164u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).Help_How_Click), "Displays QDS online help system");
+    CMainFrame_AddMenuItem(@this, topItem, "&About", "", 0u, new EventHandler(delegate_proxy_factory_get_proxy((delegate_proxy_factory*)((nint)@this + 212), @this).Help_About_Click), "Displays version of program");
   }
 
   internal static unsafe void CMainFrame_ToolStrip(CMainFrame* @this)
   {
-    MappingEntry* delegateMap = (MappingEntry*)((nint)@this + 212);
-    CMainFrame_AddToolStripButton(@this, "New", 130u, new EventHandler(CMainFrame_delegate_for_File_New_Click(delegateMap, @this).File_New_Click));
-    CMainFrame_AddToolStripButton(@this, "Open", 131u, new EventHandler(CMainFrame_delegate_for_File_New_Click(delegateMap, @this).File_Open_Click));
-    CMainFrame_AddToolStripButton(@this, "Save", 132u, new EventHandler(CMainFrame_delegate_for_File_New_Click(delegateMap, @this).File_Save_Click));
+    delegate_proxy_factory* delegateMap = (delegate_proxy_factory*)((nint)@this + 212);
+    CMainFrame_AddToolStripButton(@this, "New", 130u, new EventHandler(delegate_proxy_factory_get_proxy(delegateMap, @this).File_New_Click));
+    CMainFrame_AddToolStripButton(@this, "Open", 131u, new EventHandler(delegate_proxy_factory_get_proxy(delegateMap, @this).File_Open_Click));
+    CMainFrame_AddToolStripButton(@this, "Save", 132u, new EventHandler(delegate_proxy_factory_get_proxy(delegateMap, @this).File_Save_Click));
     CWinFormsControlSite* m_pFormsControl = @this->m_pStripControl;
     Control control = null;
     if (m_pFormsControl != null)
@@ -671,8 +671,8 @@ internal partial class Module1
       control = CWinFormsControlSite_get_Control(m_pFormsControl);
     }
     ((ToolStrip)control).Items.Add((ToolStripItem)new ToolStripSeparator());
-    CMainFrame_AddToolStripButton(@this, "Add", 138u, new EventHandler(CMainFrame_delegate_for_File_New_Click(delegateMap, @this).Word_Add_Click));
-    CMainFrame_AddToolStripButton(@this, "Delete", 139u, new EventHandler(CMainFrame_delegate_for_File_New_Click(delegateMap, @this).Word_Delete_Click));
+    CMainFrame_AddToolStripButton(@this, "Add", 138u, new EventHandler(delegate_proxy_factory_get_proxy(delegateMap, @this).Word_Add_Click));
+    CMainFrame_AddToolStripButton(@this, "Delete", 139u, new EventHandler(delegate_proxy_factory_get_proxy(delegateMap, @this).Word_Delete_Click));
     CWinFormsControlSite* m_pFormsControl2 = @this->m_pStripControl;
     Control control2 = null;
     if (m_pFormsControl2 != null)
@@ -687,7 +687,7 @@ internal partial class Module1
       control3 = CWinFormsControlSite_get_Control(m_pFormsControl3);
     }
     ((ToolStrip)control3).Items.Add((ToolStripItem)new ToolStripSeparator());
-    CMainFrame_AddToolStripButton(@this, "Help", 164u, new EventHandler(CMainFrame_delegate_for_File_New_Click(delegateMap, @this).Help_How_Click));
+    CMainFrame_AddToolStripButton(@this, "Help", 164u, new EventHandler(delegate_proxy_factory_get_proxy(delegateMap, @this).Help_How_Click));
   }
 
   internal static unsafe void CMainFrame_AddMenuItem(CMainFrame* @this, ToolStripMenuItem topItem, string text, string shortcutkey, uint icon, EventHandler eh, string name)
@@ -700,7 +700,7 @@ internal partial class Module1
     {
       toolStripMenuItem.ShortcutKeyDisplayString = shortcutkey;
     }
-    MappingEntry* ptr;
+    delegate_proxy_factory* ptr;
     // A resource ID of 0 means the item has no image.
     if (icon != 0)
     {
@@ -708,10 +708,10 @@ internal partial class Module1
       toolStripMenuItem.Image = (Image)Bitmap.FromHicon(intPtr);
     }
     toolStripMenuItem.Click += eh;
-    ptr = (MappingEntry*)((nint)@this + 212);
+    ptr = (delegate_proxy_factory*)((nint)@this + 212);
     // Hover handlers go through the same shared proxy, so every item reports to one frame.
-    toolStripMenuItem.MouseLeave += new EventHandler(CMainFrame_delegate_for_File_New_Click(ptr, @this).OnItemMouseLeave);
-    toolStripMenuItem.MouseEnter += new EventHandler(CMainFrame_delegate_for_File_New_Click(ptr, @this).OnItemMouseEnter);
+    toolStripMenuItem.MouseLeave += new EventHandler(delegate_proxy_factory_get_proxy(ptr, @this).OnItemMouseLeave);
+    toolStripMenuItem.MouseEnter += new EventHandler(delegate_proxy_factory_get_proxy(ptr, @this).OnItemMouseEnter);
     topItem.DropDownItems.Add((ToolStripItem)toolStripMenuItem);
   }
 
@@ -841,10 +841,10 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Returns one proxy per frame, created lazily. The GCHandle stored 4 bytes into the mapping
-  /// entry holds it, so every menu item and button handler binds to the same proxy instance.
+  /// Returns one proxy per frame, created lazily. The GCHandle stored 4 bytes into the factory
+  /// holds it, so every menu item and button handler binds to the same proxy instance.
   /// </summary>
-  internal static unsafe CMainFrame.delegate_proxy_type CMainFrame_delegate_for_File_New_Click(MappingEntry* @this, CMainFrame* pNativeTarget)
+  internal static unsafe CMainFrame.delegate_proxy_type delegate_proxy_factory_get_proxy(delegate_proxy_factory* @this, CMainFrame* pNativeTarget)
   {
     IntPtr ptr = new IntPtr(*(int*)((nint)@this + 4));
     // The handle exists before this call but starts with a null target. The first caller creates

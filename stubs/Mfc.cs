@@ -34,7 +34,7 @@ namespace msclr.delegate_map.@internal
   }
 
   [StructLayout(LayoutKind.Sequential, Size = 8)]
-  internal struct MappingEntry
+  internal struct delegate_proxy_factory
   {
   }
 }
