@@ -10,7 +10,7 @@ internal partial class Module1
   internal static unsafe CWinFormsMenuControl* CWinFormsMenuControl_CWinFormsMenuControl(CWinFormsMenuControl* @this)
   {
     CWnd_CWnd((CWnd*)@this);
-    AfxVtable(ref CWinFormsMenuControl_vftable, @this)[AfxSlot.Destructor] = (delegate*<CWinFormsMenuControl*, void>)&CMainFrame_scalar_deleting_destructor;
+    AfxVtable(ref CWinFormsMenuControl_vftable, @this)[AfxSlot.Destructor] = (delegate*<CWinFormsMenuControl*, void>)&CWinFormsMenuControl_destructor;
     return @this;
   }
 }

@@ -10,7 +10,7 @@ internal partial class Module1
   internal static unsafe CWinFormsStripControl* CWinFormsStripControl_CWinFormsStripControl(CWinFormsStripControl* @this)
   {
     CWnd_CWnd((CWnd*)@this);
-    AfxVtable(ref CWinFormsStripControl_vftable, @this)[AfxSlot.Destructor] = (delegate*<CWinFormsStripControl*, void>)&CMainFrame_vector_deleting_destructor;
+    AfxVtable(ref CWinFormsStripControl_vftable, @this)[AfxSlot.Destructor] = (delegate*<CWinFormsStripControl*, void>)&CWinFormsStripControl_destructor;
     return @this;
   }
 }

@@ -526,12 +526,12 @@ internal partial class Module1
     return CMainFrame_GetThisMessageMap();
   }
 
-  internal static unsafe void CMainFrame_scalar_deleting_destructor(CWinFormsMenuControl* @this)
+  internal static unsafe void CWinFormsMenuControl_destructor(CWinFormsMenuControl* @this)
   {
     CWnd_destructor((CWnd*)@this);
   }
 
-  internal static unsafe void CMainFrame_vector_deleting_destructor(CWinFormsStripControl* @this)
+  internal static unsafe void CWinFormsStripControl_destructor(CWinFormsStripControl* @this)
   {
     CWnd_destructor((CWnd*)@this);
   }
