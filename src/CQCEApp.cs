@@ -18,7 +18,7 @@ internal partial class Module1
   {
     LanguageSupport languageSupport = new LanguageSupport();
     LanguageSupport* language_support = LanguageSupport_add_exe(&languageSupport);
-    handler_appdomain_unload(language_support);
+    LanguageSupport_Initialize(language_support);
     setup_reasons_app_domain(language_support);
     if (IsAnExeFile())
     {
@@ -27,7 +27,7 @@ internal partial class Module1
     theApp = CQCEApp_CQCEApp((CQCEApp*)operator_new((uint)sizeof(CQCEApp)));
     _atexit_app_domain(&theApp_dynamic_atexit_destructor);
     int result = AfxWinMain();
-    raise_events_helper_finally_block(null, EventArgs.Empty);
+    on_domain_unload(null, EventArgs.Empty);
     if (IsAnExeFile())
     {
       OnDestroyExe(null);

@@ -88,7 +88,7 @@ internal partial class Module1
     setup_reasons_helper((System__Object*)language_support, "The C++ module failed to load during registration for the unload events.\n");
     // The unload-event registration is wrapped with its own message, so a failure there is
     // reported separately from a default-domain failure.
-    __on_unload_for_current_appdomain(new EventHandler(raise_events_helper_finally_block));
+    __on_unload_for_current_appdomain(new EventHandler(on_domain_unload));
   }
 
   internal static void initializing_in_default_appdomain_raise_on_exit()
@@ -115,7 +115,7 @@ internal partial class Module1
 
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
   [PrePrepareMethod]
-  internal static void raise_events_helper_finally_block(object source, EventArgs arguments)
+  internal static void on_domain_unload(object source, EventArgs arguments)
   {
     // Runs at most once per domain. The sentinel must be set and the exchange lets only the first
     // caller, of possibly several unload events, pass.
@@ -135,7 +135,7 @@ internal partial class Module1
 
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
   [DebuggerStepThrough]
-  internal static unsafe void handler__nested_catch_handler_zero(LanguageSupport* language_support, Exception innerException)
+  internal static unsafe void LanguageSupport_Cleanup(LanguageSupport* language_support, Exception innerException)
   {
     // Any failure during this cleanup is wrapped together with the original load exception, so
     // neither is lost.
@@ -160,7 +160,7 @@ internal partial class Module1
 
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
   [DebuggerStepThrough]
-  internal static unsafe void handler_appdomain_unload(LanguageSupport* language_support)
+  internal static unsafe void LanguageSupport_Initialize(LanguageSupport* language_support)
   {
     bool flag = false;
     // The increment sits in an empty try's finally, so a thread abort cannot land between the
@@ -187,7 +187,7 @@ internal partial class Module1
       {
         // Undoes the domain count and runs exit callbacks before rethrowing, so a failed load does
         // not leave the count one too high.
-        handler__nested_catch_handler_zero(language_support, exType);
+        LanguageSupport_Cleanup(language_support, exType);
       }
       // The message text comes from whichever setup_reasons_helper call last stored a string in
       // the language-support handle.
@@ -197,7 +197,7 @@ internal partial class Module1
     {
       if (flag)
       {
-        handler__nested_catch_handler_zero(language_support, null);
+        LanguageSupport_Cleanup(language_support, null);
       }
       _raise_safe_exception(get_reason_for_managed_exception((System__Object*)language_support), (Exception)null);
     }
@@ -256,81 +256,81 @@ internal partial class Module1
   }
 
   [DebuggerStepThrough]
-  internal static unsafe ValueType __raise_events_helper_check_for_ptr_to_delete()
+  internal static unsafe ValueType __global_lock_check_for_ptr_to_delete()
   {
     // A zero field means no handle has been set. In that case null is returned rather than a
     // handle built from zero.
-    if (__raise_events_helper != 0)
+    if (__global_lock != 0)
     {
-      IntPtr ptr = new IntPtr(__raise_events_helper);
+      IntPtr ptr = new IntPtr(__global_lock);
       return (ValueType)GCHandle.FromIntPtr(ptr);
     }
     return null;
   }
 
   [DebuggerStepThrough]
-  internal static bool __raise_events_helper_is_there_a_handle()
+  internal static bool __global_lock_is_there_a_handle()
   {
-    return __raise_events_helper_get_handle() != null;
+    return __global_lock_get_handle() != null;
   }
 
   [DebuggerStepThrough]
-  internal static unsafe void handle_alloc()
+  internal static unsafe void __global_lock_alloc()
   {
     // The lock object is created only on first use, and each later call only bumps the reference
     // count. Each add must be paired with one release.
-    if (!__raise_events_helper_is_there_a_handle())
+    if (!__global_lock_is_there_a_handle())
     {
       object o = new object();
-      __raise_events_helper = 0;
-      __raise_events_helper_set_handle(o);
-      __reference_count_for_raise_events_helper = 0;
+      __global_lock = 0;
+      __global_lock_set_handle(o);
+      __reference_count_for_global_lock = 0;
     }
-    __reference_count_for_raise_events_helper = __reference_count_for_raise_events_helper + 1;
+    __reference_count_for_global_lock = __reference_count_for_global_lock + 1;
   }
 
   [DebuggerStepThrough]
-  internal static bool __raise_events_helper_is_wrapper_available()
+  internal static bool __global_lock_enter()
   {
     bool result = false;
-    if (__raise_events_helper_is_there_a_handle())
+    if (__global_lock_is_there_a_handle())
     {
-      // Callers must pair this with __raise_events_helper_is_wrapper_free. Both only act when a
-      // handle exists, so a true result from one implies the other will also act.
-      Monitor.Enter(__raise_events_helper_get_handle());
+      // Callers must pair this with __global_lock_exit. Both only act when a handle exists, so a
+      // true result from one implies the other will also act.
+      Monitor.Enter(__global_lock_get_handle());
       result = true;
     }
     return result;
   }
 
   [DebuggerStepThrough]
-  internal static bool __raise_events_helper_is_wrapper_free()
+  internal static bool __global_lock_exit()
   {
     bool result = false;
-    if (__raise_events_helper_is_there_a_handle())
+    if (__global_lock_is_there_a_handle())
     {
-      Monitor.Exit(__raise_events_helper_get_handle());
+      Monitor.Exit(__global_lock_get_handle());
       result = true;
     }
     return result;
   }
 
   [DebuggerStepThrough]
-  internal static bool __raise_events_helper_add_helper()
+  internal static bool __global_lock_add_helper()
   {
-    handle_alloc();
-    return __raise_events_helper_is_there_a_handle();
+    __global_lock_alloc();
+    return __global_lock_is_there_a_handle();
   }
 
   [DebuggerStepThrough]
-  internal static void __raise_events_helper_release_helper()
+  internal static void __global_lock_release_helper()
   {
-    __reference_count_for_raise_events_helper = __reference_count_for_raise_events_helper - 1;
+    __reference_count_for_global_lock = __reference_count_for_global_lock - 1;
     // Teardown happens only when the last reference is released. Extra releases would drive the
     // count below zero.
-    if (__reference_count_for_raise_events_helper == 0)
+    if (__reference_count_for_global_lock == 0)
     {
-      __raise_events_helper_destruct_helper_if_required();
+      __global_lock_destruct_helper_if_required();
     }
   }
 
@@ -339,15 +339,15 @@ internal partial class Module1
   {
     bool flag = true;
     int result = 0;
-    if (flag == __raise_events_helper_add_helper())
+    if (flag == __global_lock_add_helper())
     {
       // 128 bytes of 4-byte entries gives room for 32 exit callbacks, matching the stored size of
       // 32. The begin and end pointers start equal, meaning the table is empty.
       IntPtr intPtr = Marshal.AllocHGlobal(128);
-      onexit_m_table = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
+      __onexitbegin_m = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
       // Both pointers hold the encoded value, so anyone reading them must decode them first.
-      onexit_m_empty_table = onexit_m_table;
-      onexit_m_table_size = 32u;
+      __onexitend_m = __onexitbegin_m;
+      __exit_list_size = 32u;
       result = 1;
     }
     return result;
@@ -357,7 +357,7 @@ internal partial class Module1
   internal static unsafe int _initatexit_app_domain()
   {
     bool flag = true;
-    if (flag == __raise_events_helper_add_helper())
+    if (flag == __global_lock_add_helper())
     {
       // Same 128-byte, 32-entry layout as the process table. Unlike _initatexit_m, this returns 1
       // even when adding the helper fails.

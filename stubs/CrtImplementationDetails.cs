@@ -39,10 +39,10 @@ internal partial class Module1
   internal static uint __native_dllmain_reason = uint.MaxValue, __native_vcclrit_reason = uint.MaxValue;
   internal static bool _has_been_loaded, _is_domain_unload_called, _has_restarted_main_inside_coreclr, has_restarted_cexit;
   internal static __enative_startup_state __native_startup_state;
-  internal static int sentinel_for_unload_events, unload_events_raised, initialized_appdomain_count, __raise_events_helper, __reference_count_for_raise_events_helper;
+  internal static int sentinel_for_unload_events, unload_events_raised, initialized_appdomain_count, __global_lock, __reference_count_for_global_lock;
   internal static Progress.State startup_progress, __defer_cctor_cctor_do_initialization_no_failure_args, do_initialization, _has_restarted_cctor_inside_coreclr;
-  internal static unsafe void* onexit_m_table, onexit_m_empty_table, __onexitbegin_app_domain, __onexitend_app_domain;
-  internal static uint onexit_m_table_size, __exit_list_size_app_domain;
+  internal static unsafe void* __onexitbegin_m, __onexitend_m, __onexitbegin_app_domain, __onexitend_app_domain;
+  internal static uint __exit_list_size, __exit_list_size_app_domain;
   static readonly nint __security_cookie = new Random().Next() | 1;
 
   internal static bool IsAnMCppModuleFile()
@@ -92,7 +92,7 @@ internal partial class Module1
     }
   }
 
-  // Runs a table's callbacks last first, then frees it and releases the raise-events helper.
+  // Runs a table's callbacks last first, then frees it and releases the global lock.
   static unsafe void _run_exit_table(ref void* begin, void* end)
   {
     if (begin == null)
@@ -106,7 +106,7 @@ internal partial class Module1
       ((delegate*<void>)_encode_pointer(*p))();
     }
     Marshal.FreeHGlobal((IntPtr)first);
-    __raise_events_helper_release_helper();
+    __global_lock_release_helper();
   }
 
   internal static unsafe void _app_exit_callback()
@@ -116,7 +116,7 @@ internal partial class Module1
 
   internal static unsafe void _exit_callback()
   {
-    _run_exit_table(ref onexit_m_table, onexit_m_empty_table);
+    _run_exit_table(ref __onexitbegin_m, __onexitend_m);
   }
 
   internal static void _cexit()
@@ -139,22 +139,22 @@ internal partial class Module1
     throw new ModuleLoadException(message, innerException);
   }
 
-  internal static object __raise_events_helper_get_handle()
+  internal static object __global_lock_get_handle()
   {
-    return __raise_events_helper == 0 ? null : GCHandle.FromIntPtr((IntPtr)__raise_events_helper).Target;
+    return __global_lock == 0 ? null : GCHandle.FromIntPtr((IntPtr)__global_lock).Target;
   }
 
-  internal static void __raise_events_helper_set_handle(object o)
+  internal static void __global_lock_set_handle(object o)
   {
-    __raise_events_helper = (int)GCHandle.ToIntPtr(GCHandle.Alloc(o));
+    __global_lock = (int)GCHandle.ToIntPtr(GCHandle.Alloc(o));
   }
 
-  internal static void __raise_events_helper_destruct_helper_if_required()
+  internal static void __global_lock_destruct_helper_if_required()
   {
-    if (__raise_events_helper != 0)
+    if (__global_lock != 0)
     {
-      GCHandle.FromIntPtr((IntPtr)__raise_events_helper).Free();
-      __raise_events_helper = 0;
+      GCHandle.FromIntPtr((IntPtr)__global_lock).Free();
+      __global_lock = 0;
     }
   }
 

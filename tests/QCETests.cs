@@ -116,17 +116,17 @@ public unsafe class QCETests : IDisposable
   {
     LanguageSupport languageSupport = new LanguageSupport();
     LanguageSupport_add_exe(&languageSupport);
-    handler_appdomain_unload(&languageSupport);
+    LanguageSupport_Initialize(&languageSupport);
     setup_reasons_app_domain(&languageSupport);
     Assert.Equal(1, initialized_appdomain_count);
     _atexit_app_domain(&CountExit);
-    raise_events_helper_finally_block(null, EventArgs.Empty);
-    raise_events_helper_finally_block(null, EventArgs.Empty);
+    on_domain_unload(null, EventArgs.Empty);
+    on_domain_unload(null, EventArgs.Empty);
     OnDestroyExe(null);
     LanguageSupport_delete(&languageSupport);
     Assert.Equal(1, exits);
     Assert.Equal(0, initialized_appdomain_count);
-    Assert.Equal(0, __raise_events_helper);
+    Assert.Equal(0, __global_lock);
   }
 
   [Fact]
