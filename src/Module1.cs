@@ -199,7 +199,7 @@ internal partial class Module1
       {
         LanguageSupport_Cleanup(language_support, null);
       }
-      _raise_safe_exception(get_reason_for_managed_exception((System__Object*)language_support), (Exception)null);
+      _raise_safe_exception(get_reason_for_managed_exception((System__Object*)language_support), null);
     }
   }
 
@@ -263,7 +263,7 @@ internal partial class Module1
     if (__global_lock != 0)
     {
       IntPtr ptr = new IntPtr(__global_lock);
-      return (ValueType)GCHandle.FromIntPtr(ptr);
+      return GCHandle.FromIntPtr(ptr);
     }
     return null;
   }
@@ -337,9 +337,8 @@ internal partial class Module1
   [DebuggerStepThrough]
   internal static unsafe int _initatexit_m()
   {
-    bool flag = true;
     int result = 0;
-    if (flag == __global_lock_add_helper())
+    if (__global_lock_add_helper())
     {
       // 128 bytes of 4-byte entries gives room for 32 exit callbacks, matching the stored size of
       // 32. The begin and end pointers start equal, meaning the table is empty.
@@ -356,8 +355,7 @@ internal partial class Module1
   [DebuggerStepThrough]
   internal static unsafe int _initatexit_app_domain()
   {
-    bool flag = true;
-    if (flag == __global_lock_add_helper())
+    if (__global_lock_add_helper())
     {
       // Same 128-byte, 32-entry layout as the process table. Unlike _initatexit_m, this returns 1
       // even when adding the helper fails.
@@ -445,7 +443,7 @@ internal partial class Module1
     {
       if (!flag)
       {
-        ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&CObject_operator_delete), (void*)ptr);
+        ___CxxCallUnwindDelDtor(&CObject_operator_delete, ptr);
       }
     }
     return (CObject*)result;
@@ -510,7 +508,7 @@ internal partial class Module1
     {
       if (!flag)
       {
-        ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&CObject_operator_delete), (void*)ptr);
+        ___CxxCallUnwindDelDtor(&CObject_operator_delete, ptr);
       }
     }
     return (CObject*)result;
@@ -954,7 +952,7 @@ internal partial class Module1
     {
       if (!flag)
       {
-        ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&CObject_operator_delete), (void*)ptr);
+        ___CxxCallUnwindDelDtor(&CObject_operator_delete, ptr);
       }
     }
     return (CObject*)result;
