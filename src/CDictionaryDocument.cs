@@ -31,7 +31,7 @@ internal partial class Module1
     CCustomPronunciation* pEntry = CCustomPronunciation_CCustomPronunciation((CCustomPronunciation*)CObject_operator_new((uint)sizeof(CCustomPronunciation)));
     CCustomPronunciation_SetWordData(pEntry, lpszWord);
     CCustomPronunciation_SetPhoneData(pEntry, lpszPhones);
-    Add(&@this->m_aWords, (CObject*)pEntry);
+    CObArray_Add(&@this->m_aWords, (CObject*)pEntry);
   }
 
   // One entry a line: the word, a tab, the phones.

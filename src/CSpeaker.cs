@@ -86,7 +86,7 @@ internal partial class Module1
     if (@this->m_hEngine != 0)
     {
       GCHandle.FromIntPtr((System.IntPtr)@this->m_hEngine).Free();
-      }
+    }
     CString_destructor((ATL.CString*)((nint)@this + 12));
   }
 }

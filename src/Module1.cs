@@ -473,7 +473,7 @@ internal partial class Module1
   /// Appends by writing at index m_nSize through SetAtGrow, which grows the array when the index
   /// equals the size.
   /// </summary>
-  internal static unsafe int Add(CObArray* @this, CObject* newElement)
+  internal static unsafe int CObArray_Add(CObArray* @this, CObject* newElement)
   {
     int nIndex = @this->m_nSize;
     CObArray_SetAtGrow(@this, nIndex, newElement);
